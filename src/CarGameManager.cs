@@ -657,11 +657,11 @@ public class CarGameManager : MonoBehaviourPun
 
     //Sends result to the owner of the weapon
     [PunRPC]
-    void ReplyToAttacker(int attackerId, bool attackHit)
+    void ReplyToAttacker(int attackerId, bool dodged)
     {
         if(attackerId == myPlayerID)
         {
-            if (attackHit)
+            if (dodged)
             {
                 diceResult.text = "Attack Failed, Enemy Dodged!" ;
             }
@@ -683,6 +683,7 @@ public class CarGameManager : MonoBehaviourPun
     void ApplyWeaponEffect(int photonViewId, string weapon, int attackerId)
     {
         int dicevalue = 0;
+        bool dodged = false;
         PhotonView pv = myPiece.gameObject.GetComponent<PhotonView>();
         if (pv.ViewID == photonViewId)
         {
@@ -710,6 +711,7 @@ public class CarGameManager : MonoBehaviourPun
 
                     
                     diceResult.text = ("Dice Roll is " + chance.ToString() + "You Dodged Attack!");
+                    dodged = true;
 
                 }
                 else
@@ -753,7 +755,7 @@ public class CarGameManager : MonoBehaviourPun
             }
 
 
-           
+            photonView.RPC("ReplyToAttacker", RpcTarget.All, attackerId, dodged);
 
             Debug.Log("VIEWID is" + photonViewId.ToString());
             Debug.Log("Weapon is" + weapon);
