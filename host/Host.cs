@@ -34,13 +34,17 @@ public static class Host
             }
             commands.Add("quit");
         }) { IsBackground = true }.Start();
+        // A command runs inside a frame, after Start and before Update, as Unity's input would.
         float waitUntil = 0f;
-        while (true)
+        Engine.BeforeUpdate += () =>
         {
             if (Time.time >= waitUntil && commands.TryTake(out string command))
             {
                 waitUntil = Run(command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
             }
+        };
+        while (true)
+        {
             Engine.Frame(1f / 60f);
             Thread.Sleep(16);
         }

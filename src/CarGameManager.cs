@@ -640,8 +640,8 @@ public class CarGameManager : MonoBehaviourPun
         PhotonView pv = PhotonView.Find(viewId);
         if (pv == null || !IsValidChildIndex(board.gameObject.transform, tilenumber))
             return;
-        localPlayerTile = board.gameObject.transform.GetChild(tilenumber);
-        pv.gameObject.transform.SetParent(localPlayerTile);
+        Transform tile = board.gameObject.transform.GetChild(tilenumber);
+        pv.gameObject.transform.SetParent(tile);
         
 
     }

@@ -154,7 +154,7 @@ namespace Photon.Pun
                 }
                 inbox.Enqueue(new JsonObject { ["op"] = "error", ["message"] = "Disconnected from the server" });
             }) { IsBackground = true }.Start();
-            Engine.BeforeUpdate = Dispatch;
+            Engine.BeforeUpdate += Dispatch;
             inbox.Enqueue(new JsonObject { ["op"] = "connected" });
             return true;
         }

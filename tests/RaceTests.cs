@@ -1,0 +1,147 @@
+using Xunit;
+
+// Jobs 5 to 11, the race. The seeds fix each host's dice: after the car die, one roll a turn.
+public class RaceTests : Players
+{
+    [Fact]
+    public void TheDiePicksACarShownOnEveryScreen()
+    {
+        var (a, b) = Race(1, 1);
+        b.Send("click RollDiceButton");
+        b.WaitFor("DiceResult: Its Player 1 Turn");
+        a.Send("click RollDiceButton");
+        a.WaitFor("PlayerText: You are red Player1");
+        b.WaitFor("Lap4: 1/3");
+        b.Look(@"Player1 at .* on Tile0 sprite redSprite(.|\n)*Piece\(Clone\) at \(-7, -1.5, 0\) on - sprite redSprite");
+        b.Send("click RollDiceButton");
+        b.WaitFor("DiceResult: Car already Taken, Roll Again");
+        b.Send("click RollDiceButton");
+        b.WaitFor("PlayerText: You are blue Player2");
+        a.WaitFor("Lap3: 1/3");
+    }
+
+    [Fact]
+    public void TheTurnPassesRoundThePlayers()
+    {
+        var (a, b) = Race(59, 5);
+        a.Send("click RollDiceButton");
+        b.WaitFor("PlayerTurnText: Its Your Turn");
+        a.WaitFor("PlayerTurnText: Player 2 turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("PlayerTurnText: Its Your Turn");
+        b.WaitFor("PlayerTurnText: Player 1 turn");
+    }
+
+    [Fact]
+    public void ARollWalksThePieceToATileEveryGameKnows()
+    {
+        var (a, b) = Race(59, 5, "--time-scale 1");
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("Its Your Turn");
+        a.Send("click RollDiceButton");
+        a.WaitFor("DiceResult: Dice Roll is 1");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("Its Your Turn");
+        a.Send("click RollDiceButton");
+        a.WaitFor("DiceResult: Cant roll while player moving");
+        b.Look("Player1 at .* on Tile1 ");
+        a.Look("Player2 at .* on Tile2 ");
+    }
+
+    [Fact]
+    public void TilesGiveWeaponsAndMissedTurns()
+    {
+        var (a, b) = Race(59, 10);
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("Its Your Turn");
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        b.WaitFor("MissedTurnText: your turn is skipped 1 time");
+        b.Look("Car4Slot1 .* sprite pistolSpr");
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click Car2Slot1");
+        b.WaitFor("DiceResult: Cant use weapon because your turn was skipped");
+        b.Send("click RollDiceButton");
+        b.WaitFor("DiceResult: Turn Skipped Due to Effect, turn will start next time");
+        a.WaitFor("Its Your Turn");
+        Assert.Matches("Car4Slot2 .* sprite rocketSpr", a.Look());
+    }
+
+    [Fact]
+    public void ThePlayerPastThreeLapsWins()
+    {
+        var (a, b) = Race(1, 2);
+        var (winner, loser) = PlayUntilWon(a, b);
+        winner.Printed(": Finished");
+        loser.Printed(": 3/3");
+        loser.Printed("has won");
+        Assert.DoesNotContain("RollDiceButton", winner.Look());
+    }
+
+    [Fact]
+    public void AimedWeaponsHitOrAreDodgedAndTellTheAttacker()
+    {
+        var (a, b) = Race(59, 5);
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("Its Your Turn");
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("Its Your Turn");
+        a.Look("Car3Slot1 .* sprite rocketSpr(.|\n)*Player2 at .* on Tile2 ");
+        a.Send("click Car3Slot1", "click Car4Slot2");
+        a.WaitFor("DiceResult: Wrong player weapon");
+        a.WaitFor("DiceResult: no weapon in selected slot");
+        b.Send("click Car3Slot1");
+        b.WaitFor("DiceResult: Not Your Turn To Use Weapon");
+
+        a.Send("click Car4Slot1");
+        a.WaitFor("DiceResult: Target Exists , pick player");
+        a.Send("click Target(Clone)");
+        a.WaitFor("DiceResult: Attack Hit!");
+        b.Look("Player2 at .* on Tile1 ");
+        Assert.DoesNotContain("Car4Slot1", b.Look());
+
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Look("Player1 at .* on Tile2 ");
+        b.Send("click Car3Slot1", "click Target(Clone)");
+        a.WaitFor("DiceResult: Dice Roll is 6You Dodged Attack!");
+        b.WaitFor("DiceResult: Attack Failed, Enemy Dodged!");
+    }
+
+    [Fact]
+    public void ABombOnATileHitsTheRivalWhoStopsThere()
+    {
+        var (a, b) = Race(1, 22);
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("Its Your Turn");
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click RollDiceButton");
+        a.WaitFor("Its Your Turn");
+        a.Look("Car4Slot1 .* sprite nitroSpr(.|\n)*Player2 at .* on Tile1 ");
+        a.Send("click Car4Slot1", "click Target(Clone)");
+        b.Look(@"Bomb\(Clone\) at \(3, 0, 0\) on - sprite nitroSpr");
+        a.Send("click RollDiceButton");
+        b.WaitFor("Its Your Turn");
+        b.Send("click Car3Slot1");
+        b.WaitFor("DiceResult: No Available Target");
+        b.Send("click RollDiceButton");
+        b.WaitFor("MissedTurnText: your turn is skipped 1 time");
+        a.WaitFor("DiceResult: Attack Hit!");
+        Assert.DoesNotContain("Bomb", a.Look());
+        b.Look("(?s)^(?!.*Bomb)");
+    }
+}
