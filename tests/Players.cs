@@ -169,7 +169,7 @@ public abstract class Players : IDisposable
         return host;
     }
 
-    // Two players in room "r", the race started and the first turn shown.
+    // Two players in room "r", the race started and its first turn shown.
     protected (RunningProgram, RunningProgram) Race(int seedA, int seedB, string options = "--time-scale 20")
     {
         StartServer();
@@ -180,8 +180,8 @@ public abstract class Players : IDisposable
         b.Send("type JoinInput r", "click JoinButton");
         a.WaitFor("has JOINED");
         a.Send("click StartButton");
-        a.WaitFor("PlayerTurnText: Its Your Turn");
-        b.WaitFor("PlayerTurnText: Player 1 turn");
+        a.WaitFor(options.Contains("--quick") ? "scene: CarGame" : "PlayerTurnText: Its Your Turn");
+        b.WaitFor(options.Contains("--quick") ? "scene: CarGame" : "PlayerTurnText: Player 1 turn");
         return (a, b);
     }
 
