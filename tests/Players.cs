@@ -185,6 +185,16 @@ public abstract class Players : IDisposable
         return (a, b);
     }
 
+    // Rolls in turn, a first, each roll waiting until the next player's turn shows.
+    protected static void TakeTurns(RunningProgram a, RunningProgram b, int rolls)
+    {
+        for (int roll = 0; roll < rolls; roll++)
+        {
+            (roll % 2 == 0 ? a : b).Send("click RollDiceButton");
+            (roll % 2 == 0 ? b : a).WaitFor("PlayerTurnText: Its Your Turn");
+        }
+    }
+
     // Each rolls in turn, a few seconds of game time after the last roll, until one has won.
     protected static (RunningProgram, RunningProgram) PlayUntilWon(RunningProgram a, RunningProgram b)
     {

@@ -24,11 +24,8 @@ public class RaceTests : Players
     public void TheTurnPassesRoundThePlayers()
     {
         var (a, b) = Race(59, 5);
-        a.Send("click RollDiceButton");
-        b.WaitFor("PlayerTurnText: Its Your Turn");
-        a.WaitFor("PlayerTurnText: Player 2 turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("PlayerTurnText: Its Your Turn");
+        TakeTurns(a, b, 2);
+        a.Printed("PlayerTurnText: Player 2 turn");
         b.WaitFor("PlayerTurnText: Player 1 turn");
     }
 
@@ -36,15 +33,8 @@ public class RaceTests : Players
     public void ARollWalksThePieceToATileEveryGameKnows()
     {
         var (a, b) = Race(59, 5, "--time-scale 1");
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("Its Your Turn");
-        a.Send("click RollDiceButton");
-        a.WaitFor("DiceResult: Dice Roll is 1");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("Its Your Turn");
+        TakeTurns(a, b, 4);
+        a.Printed("DiceResult: Dice Roll is 1");
         a.Send("click RollDiceButton");
         a.WaitFor("DiceResult: Cant roll while player moving");
         b.Look("Player1 at .* on Tile1 ");
@@ -55,17 +45,10 @@ public class RaceTests : Players
     public void TilesGiveWeaponsAndMissedTurns()
     {
         var (a, b) = Race(59, 10);
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("Its Your Turn");
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
+        TakeTurns(a, b, 4);
         b.WaitFor("MissedTurnText: your turn is skipped 1 time");
         b.Look("Car4Slot1 .* sprite pistolSpr");
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
+        TakeTurns(a, b, 1);
         b.Send("click Car2Slot1");
         b.WaitFor("DiceResult: Cant use weapon because your turn was skipped");
         b.Send("click RollDiceButton");
@@ -89,14 +72,7 @@ public class RaceTests : Players
     public void AimedWeaponsHitOrAreDodgedAndTellTheAttacker()
     {
         var (a, b) = Race(59, 5);
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("Its Your Turn");
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("Its Your Turn");
+        TakeTurns(a, b, 4);
         a.Look("Car3Slot1 .* sprite rocketSpr(.|\n)*Player2 at .* on Tile2 ");
         a.Send("click Car3Slot1", "click Car4Slot2");
         a.WaitFor("DiceResult: Wrong player weapon");
@@ -111,8 +87,7 @@ public class RaceTests : Players
         b.Look("Player2 at .* on Tile1 ");
         Assert.DoesNotContain("Car4Slot1", b.Look());
 
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
+        TakeTurns(a, b, 1);
         b.Look("Player1 at .* on Tile2 ");
         b.Send("click Car3Slot1", "click Target(Clone)");
         a.WaitFor("DiceResult: Dice Roll is 6You Dodged Attack!");
@@ -123,19 +98,11 @@ public class RaceTests : Players
     public void ABombOnATileHitsTheRivalWhoStopsThere()
     {
         var (a, b) = Race(1, 22);
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("Its Your Turn");
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
-        b.Send("click RollDiceButton");
-        a.WaitFor("Its Your Turn");
+        TakeTurns(a, b, 4);
         a.Look("Car4Slot1 .* sprite nitroSpr(.|\n)*Player2 at .* on Tile1 ");
         a.Send("click Car4Slot1", "click Target(Clone)");
         b.Look(@"Bomb\(Clone\) at \(3, 0, 0\) on - sprite nitroSpr");
-        a.Send("click RollDiceButton");
-        b.WaitFor("Its Your Turn");
+        TakeTurns(a, b, 1);
         b.Send("click Car3Slot1");
         b.WaitFor("DiceResult: No Available Target");
         b.Send("click RollDiceButton");
