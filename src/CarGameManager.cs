@@ -755,6 +755,7 @@ public class CarGameManager : MonoBehaviourPun
             }
 
 
+           
             photonView.RPC("ReplyToAttacker", RpcTarget.All, attackerId, dodged);
 
             Debug.Log("VIEWID is" + photonViewId.ToString());

@@ -53,13 +53,13 @@ public sealed class RunningProgram : IDisposable
         }
     }
 
-    // The next printed line that holds one of the texts.
-    public string WaitFor(params string[] texts)
+    // The next printed line that holds the text.
+    public string WaitFor(string text)
     {
-        return Next(ref cursor, texts);
+        return Next(ref cursor, text);
     }
 
-    private string Next(ref int from, string[] texts)
+    private string Next(ref int from, string text)
     {
         DateTime deadline = DateTime.UtcNow.AddSeconds(30);
         lock (lines)
@@ -69,7 +69,7 @@ public sealed class RunningProgram : IDisposable
                 while (from < lines.Count)
                 {
                     string line = lines[from++];
-                    if (texts.Any(line.Contains))
+                    if (line.Contains(text))
                     {
                         return line;
                     }
@@ -77,7 +77,7 @@ public sealed class RunningProgram : IDisposable
                 TimeSpan left = deadline - DateTime.UtcNow;
                 if (left <= TimeSpan.Zero)
                 {
-                    throw new XunitException("No line with " + string.Join(" or ", texts) + " in:\n" + string.Join("\n", lines.TakeLast(60)));
+                    throw new XunitException("No line with " + text + " in:\n" + string.Join("\n", lines.TakeLast(60)));
                 }
                 Monitor.Wait(lines, left);
             }
@@ -88,7 +88,7 @@ public sealed class RunningProgram : IDisposable
     public string Printed(string text)
     {
         int from = 0;
-        return Next(ref from, new[] { text });
+        return Next(ref from, text);
     }
 
     public bool Seen(string text)
@@ -113,7 +113,7 @@ public sealed class RunningProgram : IDisposable
             List<string> shown = new List<string>();
             while (shown.LastOrDefault() != "look done")
             {
-                shown.Add(Next(ref from, new[] { "look " }));
+                shown.Add(Next(ref from, "look "));
             }
             string screen = string.Join("\n", shown);
             if (Regex.IsMatch(screen, pattern))
