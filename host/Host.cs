@@ -40,7 +40,7 @@ public static class Host
         {
             if (Time.time >= waitUntil && commands.TryTake(out string command))
             {
-                waitUntil = Run(command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+                Engine.Safe(() => waitUntil = Run(command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries)));
             }
         };
         while (true)
