@@ -54,7 +54,7 @@ public class RaceTests : Players
         b.Send("click RollDiceButton");
         b.WaitFor("DiceResult: Turn Skipped Due to Effect, turn will start next time");
         a.WaitFor("Its Your Turn");
-        Assert.Matches("Car4Slot2 .* sprite rocketSpr", a.Look());
+        a.Look("Car4Slot2 .* sprite rocketSpr");
     }
 
     [Fact]
