@@ -132,6 +132,7 @@ public class CarGameManager : MonoBehaviourPun
     [PunRPC]
     public void RPC_IncrementTurn()
     {
+        totalPlayers = PhotonNetwork.PlayerList.Length;
         turnNumber++;
         if(turnNumber > totalPlayers)
         {
@@ -579,6 +580,11 @@ public class CarGameManager : MonoBehaviourPun
     IEnumerator PlayerMovement_TimerRoutine(int myPosition,int diceRoll)
     {
 
+        // A move that starts during another (a hit while walking) waits for it to end, then sets
+        // off from there
+        while (myPiece.GetComponent<PlayerProperties>().isPlayerMoving)
+            yield return null;
+        myPosition = this.myPosition;
         //Stopping this will make player frozen on one tile, make dice stop working
         myPiece.GetComponent<PlayerProperties>().isPlayerMoving = true;
         
@@ -625,9 +631,10 @@ public class CarGameManager : MonoBehaviourPun
         Debug.Log(this.myPosition.ToString() + " " + localPlayerTile.name);
 
         photonView.RPC("SyncAllPlayerPositionOnBoard", RpcTarget.AllBufferedViaServer, myPiece.GetComponent<PhotonView>().ViewID, correctedMyPosition);
+        // Cleared before the tile's effect, so a move that the tile starts keeps it set to its end
+        myPiece.GetComponent<PlayerProperties>().isPlayerMoving = false;
         CheckForBonusTile(localPlayerTile);
 
-        myPiece.GetComponent<PlayerProperties>().isPlayerMoving = false;
 
     }
 

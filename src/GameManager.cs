@@ -114,6 +114,8 @@ public class GameManager : MonoBehaviourPun
     public void RPC_IncrementTurn()
     {
         // With 3 players, turn 3 becomes 4 and then wraps to 1.
+        // Every client counts the players now, so one who joined or left since Start wraps alike.
+        totalPlayers = PhotonNetwork.PlayerList.Length;
         turnNumber++;
        
 

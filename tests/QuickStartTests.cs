@@ -23,4 +23,21 @@ public class QuickStartTests : Players
         winner.Printed("DiceResult: You Have Won");
         loser.Printed("has won");
     }
+
+    [Fact]
+    public void APlayerWhoJoinsMidGameTakesTheNextTurnOnEveryScreen()
+    {
+        var (a, b) = Race(48, 2, "--time-scale 20 --quick");
+        a.Send("click RollDiceButton");
+        a.WaitFor("DiceResult: Dice Roll is");
+        RunningProgram c = Lobby(3, "--time-scale 20 --quick");
+        c.Send("type JoinInput r", "click JoinButton");
+        c.WaitFor("scene: CarGame");
+        b.Send("wait 1", "click RollDiceButton");
+        b.WaitFor("DiceResult: Dice Roll is");
+        a.Send("wait 10", "click RollDiceButton");
+        a.WaitFor("DiceResult: Its Player 3 Turn");
+        c.Send("click RollDiceButton");
+        c.WaitFor("DiceResult: Dice Roll is");
+    }
 }

@@ -30,6 +30,19 @@ public class RaceTests : Players
     }
 
     [Fact]
+    public void APlayerWhoJoinsMidRaceTakesTheNextTurnOnEveryScreen()
+    {
+        var (a, b) = Race(59, 5);
+        TakeTurns(a, b, 1);
+        RunningProgram c = Lobby(3);
+        c.Send("type JoinInput r", "click JoinButton");
+        c.WaitFor("scene: CarGame");
+        b.Send("wait 1", "click RollDiceButton");
+        a.WaitFor("PlayerTurnText: Player 3 turn");
+        c.WaitFor("PlayerTurnText: Its Your Turn");
+    }
+
+    [Fact]
     public void ARollWalksThePieceToATileEveryGameKnows()
     {
         var (a, b) = Race(59, 5, "--time-scale 1");
@@ -92,6 +105,21 @@ public class RaceTests : Players
         b.Send("click Car3Slot1", "click Target(Clone)");
         a.WaitFor("DiceResult: Dice Roll is 6You Dodged Attack!");
         b.WaitFor("DiceResult: Attack Failed, Enemy Dodged!");
+    }
+
+    [Fact]
+    public void AHitOnAWalkingPieceMovesItBackOnceTheWalkEnds()
+    {
+        var (a, b) = Race(59, 5, "--time-scale 1");
+        TakeTurns(a, b, 4);
+        a.Look("Player1 at .* on Tile1 (.|\n)*Player2 at .* on Tile2 ");
+        TakeTurns(a, b, 1);
+        a.Look("Player1 at .* on Tile2 ");
+        b.Send("click RollDiceButton");
+        a.WaitFor("PlayerTurnText: Its Your Turn");
+        a.Send("click Car4Slot1", "click Target(Clone)");
+        b.WaitFor("DiceResult: Dice Roll is 4");
+        a.Look("Player2 at .* on Tile4 ");
     }
 
     [Fact]
