@@ -114,7 +114,7 @@ public class GameManager : MonoBehaviourPun
     public void RPC_IncrementTurn()
     {
         // With 3 players, turn 3 becomes 4 and then wraps to 1.
-        // Every client counts the players now, so one who joined or left since Start wraps alike.
+        // Each client counts the players at every increment, so one who joined or left wraps alike.
         totalPlayers = PhotonNetwork.PlayerList.Length;
         turnNumber++;
        
