@@ -233,7 +233,7 @@ public class CarGameManager : MonoBehaviourPun
     public void CheckWinningCondition()
     {
         
-        if (localplayerlaps > 3)
+        if (localplayerlaps > maxLaps)
         {
             photonView.RPC("RPC_TriggerEndGame", RpcTarget.Others,myPlayerID);
             diceResult.text = "You Have Won";
@@ -456,7 +456,7 @@ public class CarGameManager : MonoBehaviourPun
         
 
         
-        for (int i = 0; i < 6 ; i++)
+        for (int i = 0; i < ti.itemsCapacity ; i++)
         {
 
             
