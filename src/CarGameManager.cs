@@ -272,10 +272,10 @@ public class CarGameManager : MonoBehaviourPun
 
     private void AssignCar()
     {
-        int dominoresult = Random.Range(1, 7);
+        int diceRoll = Random.Range(1, 7);
 
-        diceResult.text = dominoresult.ToString() ;
-        switch (dominoresult)
+        diceResult.text = diceRoll.ToString() ;
+        switch (diceRoll)
         {
             case 1:
                 if (!car4taken)

@@ -108,14 +108,14 @@ public class PlayerInventory : MonoBehaviour
         int playerPosition = carGameManagerScript.myPosition % carGameManagerScript.totalTiles;
 
         int endPosition = playerPosition + range;
-        int starPosition = playerPosition - range;
+        int startPosition = playerPosition - range;
 
         if(scanBeforeFire)
         {
             // Scans range tiles on either side and wraps once, e.g. tile 1 with range 3 on 68
             // tiles covers 66, 67 and 0 to 4. A single add or subtract wraps correctly only while
             // range is below totalTiles.
-            for (int a = starPosition; a <= endPosition; a++)
+            for (int a = startPosition; a <= endPosition; a++)
             {
                 int tempPosition = a;
                 if (tempPosition < 0)
@@ -186,7 +186,7 @@ public class PlayerInventory : MonoBehaviour
             // (RedChemical, range 1), which fits the five slots of targetArray.
             int x = 0;
 
-            for (int a = starPosition; a <= endPosition; a++)
+            for (int a = startPosition; a <= endPosition; a++)
             {
                 int tempPosition = a;
            
