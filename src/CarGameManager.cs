@@ -248,7 +248,7 @@ public class CarGameManager : MonoBehaviourPun
 
     private void InitializeLocalPlayer(Vector3 vectorPosition, string colour, int playerCarID)
     {
-        myPiece = PhotonNetwork.Instantiate(playerPrefab.name, localPlayerTile.position + new Vector3(0, offset, 0), playerPrefab.transform.rotation, 0); ;
+        myPiece = PhotonNetwork.Instantiate(playerPrefab.name, localPlayerTile.position + new Vector3(0, offset, 0), playerPrefab.transform.rotation, 0);
         spawnedPlayerName = "Player" + myPlayerID.ToString();
         photonView.RPC("SyncAllPlayerPositionOnBoard", RpcTarget.AllBufferedViaServer, myPiece.GetComponent<PhotonView>().ViewID, myPosition%totalTiles);
         playerText.text = "You are " + colour + " " + spawnedPlayerName;

@@ -3,8 +3,6 @@ using Photon.Pun;
 
 public class CharacterBehaviour : MonoBehaviour
 {
-    //filename: CharacterBehaviour.cs
-
     public Color inHeritedColor;
     PhotonView myPV;
 
